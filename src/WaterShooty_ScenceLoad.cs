@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class WaterShooty_ScenceLoad : MonoBehaviour {
+    public GameObject player;
+    WaterShooty_GameData gameData;
+    GameObject people;//人物
+    // Use this for initialization
+    void Start()
+    {
+        // Saved data must load first, because skinID picks the player prefab.
+        gameData = Singleton<WaterShooty_DataManager>.Instance.ReadJsonData();
+        WaterShooty_GameLoder.uiObj.SetActive(true);
+        //初始化人物
+        player = Instantiate(Singleton<WaterShooty_ResManager>.Instance.LoadPeople("Player/Player_" + gameData.skinID));
+        MonoSingleton<PlayingCol>.Instance.player = player;
+
+        // The player is registered on PlayingCol before InitInfo, which also sets it.
+        player.GetComponent<PlayerCol>().InitInfo();
+        Camera.main.fieldOfView = 50f;
+
+    }
+    // Update is called once per frame
+    void Update () {
+		
+	}
+}
