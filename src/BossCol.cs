@@ -56,7 +56,7 @@ public class BossCol : MonoBehaviour
             // that is the first playing frame.
             if (Hp<=20 && !isHBEnd)
             {
-                if (Singleton.Singleton<WaterShooty_DataManager>.Instance.data.isOpenRedPacket && welvabex.LyAds.isAdReady("hongbao_game"))
+                if (Singleton.Singleton<WaterShooty_DataManager>.Instance.data.isOpenRedPacket && lygame.LyAds.isAdReady("hongbao_game"))
                 {
                     RedPacketPanelCol.Instance.ActiveRedPanel(RedTypes.xyRed, null);
                 }

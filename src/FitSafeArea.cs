@@ -1,5 +1,5 @@
 using UnityEngine;
-using welvabex;
+using lygame;
 
 public class FitSafeArea : MonoBehaviour
 {
@@ -18,10 +18,10 @@ public class FitSafeArea : MonoBehaviour
         _selfRect = this.GetComponent<RectTransform>();
         // Insets are read once in Start and later changes are not applied; both lines pull the
         // edges inward.
-        welvabex.Rect safeArea = LyGames.getSafeInsets();
+        lygame.Rect safeArea = LyGames.getSafeInsets();
 
-        _selfRect.offsetMax -= new Vector2(safeArea.left, safeArea.top);
-        _selfRect.offsetMin += new Vector2(safeArea.right, safeArea.bottom);
+        _selfRect.offsetMax -= new Vector2(safeArea.right, safeArea.top);
+        _selfRect.offsetMin += new Vector2(safeArea.left, safeArea.bottom);
 
     }
 }

@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using welvabex;
+using lygame;
 
 /// <summary>
 /// Starts the SDK and ranking, reads the remote switch, then loads the current level scene.

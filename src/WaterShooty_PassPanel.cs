@@ -1,5 +1,5 @@
 using DG.Tweening;
-using welvabex;
+using lygame;
 using UnityEngine;
 using UnityEngine.UI;
 

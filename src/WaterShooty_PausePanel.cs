@@ -1,4 +1,4 @@
-using welvabex;
+using lygame;
 using UnityEngine;
 using UnityEngine.UI;
 

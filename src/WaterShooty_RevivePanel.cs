@@ -1,5 +1,5 @@
 using DG.Tweening;
-using welvabex;
+using lygame;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

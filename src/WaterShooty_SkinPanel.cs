@@ -120,7 +120,7 @@ public class WaterShooty_SkinPanel : MonoSingleton<WaterShooty_SkinPanel>
 
         // The try button is decided only here, on enable; an ad that becomes ready later does not
         // show it.
-        if (welvabex.LyAds.isAdReady(Singleton<Const>.Instance.AdList[4]))
+        if (lygame.LyAds.isAdReady(Singleton<Const>.Instance.AdList[4]))
         {
             tryBtn.gameObject.SetActive(true);
         }
@@ -435,16 +435,16 @@ public class WaterShooty_SkinPanel : MonoSingleton<WaterShooty_SkinPanel>
         //视频解锁皮肤
         AudioManager.Instance.PlaySound(20, 1);
         // A failed ad open only shows a toast; nothing else changes.
-        welvabex.OpenAdResultCallback OpenAdResultCallback = (isSucces) =>
+        lygame.OpenAdResultCallback OpenAdResultCallback = (isSucces) =>
         {
             if (!isSucces)
             {
-                welvabex.LyGames.showToast("暂无视频广告，请稍后再试");
+                lygame.LyGames.showToast("暂无视频广告，请稍后再试");
             }
         };
         // Only a rewarded close grants the trial: it starts the timer under the same key format
         // OnEnable checks, equips the item and marks it owned until OnEnable locks it again.
-        welvabex.OnAdCloseCallback onAdCloseCallback = (isReward) =>
+        lygame.OnAdCloseCallback onAdCloseCallback = (isReward) =>
         {
             if (isReward)
             {
@@ -488,6 +488,6 @@ public class WaterShooty_SkinPanel : MonoSingleton<WaterShooty_SkinPanel>
         };
 
         // Uses the same ad slot, AdList[4], that OnEnable checks for readiness.
-        welvabex.LyAds.openAd(Singleton<Const>.Instance.AdList[4], OpenAdResultCallback, onAdCloseCallback);
+        lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[4], OpenAdResultCallback, onAdCloseCallback);
     }
 }

@@ -1,4 +1,4 @@
-using welvabex;
+using lygame;
 using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,6 +23,7 @@ public class WaterShooty_UnlockTipPanel : MonoSingleton<WaterShooty_UnlockTipPan
     {
         // Refetched on every enable, so it follows the DataManager's current data.
         data = Singleton<WaterShooty_DataManager>.Instance.data;
+        InitPanel();
     }
 
     void Start()
@@ -104,7 +105,7 @@ public class WaterShooty_UnlockTipPanel : MonoSingleton<WaterShooty_UnlockTipPan
                 {
                     if (isReward)
                     {
-                        data.gunSkinList[currentID - 1000] = false;
+                        data.gunSkinList[currentID - 1000] = true;
                         MonoSingleton<WaterShooty_SkinPanel>.Instance.UpdateListInfo();
                         gameObject.SetActive(false);
                     }
@@ -119,6 +120,7 @@ public class WaterShooty_UnlockTipPanel : MonoSingleton<WaterShooty_UnlockTipPan
                     // The price here is a fixed 240 rather than the config's Prices; e.g. 300
                     // coins leave 60. It is saved before the list refresh.
                     data.coinsCount -= 240;
+                    data.gunSkinList[currentID - 1000] = true;
                     MonoSingleton<WaterShooty_SkinPanel>.Instance.coinCountTxt.text = data.coinsCount.ToString();
                     Singleton<WaterShooty_DataManager>.Instance.SaveByJson();
                     MonoSingleton<WaterShooty_SkinPanel>.Instance.UpdateListInfo();
