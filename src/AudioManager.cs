@@ -18,8 +18,9 @@ public class AudioManager : MonoSingleton<AudioManager>
     public string musicVolumePrefs = "WaterShooty_MusicVolume";
     public string soundVolumePrefs = "WaterShooty_SoundVolume";
 
-    private float musicVolume;
-    private float soundVolume;
+    //当前音量
+    public float musicVolume;
+    public float soundVolume;
 
     private AudioSource musicSource;
     private AudioSource soundSource;
@@ -31,9 +32,10 @@ public class AudioManager : MonoSingleton<AudioManager>
         musicVolume = PlayerPrefs.HasKey(musicVolumePrefs) ? PlayerPrefs.GetFloat(musicVolumePrefs) : 0.5f;
         soundVolume = PlayerPrefs.HasKey(soundVolumePrefs) ? PlayerPrefs.GetFloat(soundVolumePrefs) : 1f;
 
+        // The sound source first, so GetComponent<AudioSource>() is the one the sounds play on.
+        soundSource = gameObject.AddComponent<AudioSource>();
         musicSource = gameObject.AddComponent<AudioSource>();
         musicSource.volume = musicVolume;
-        soundSource = gameObject.AddComponent<AudioSource>();
     }
 
     protected override void UnInit()

@@ -159,17 +159,10 @@ public abstract class World : IDisposable
             }
         }
 
-        Asset("Prefabs/Player/Player_" + Data.skinID, go =>
+        for (int id = 2000; id < 2005; id++)
         {
-            go.tag = "Player";
-            Obj("Model", go.transform).AddComponent<Animator>();
-            PlayerCol player = go.AddComponent<PlayerCol>();
-            player.QiangPos = Obj("QiangPos", go.transform).transform;
-            player.San = Obj("San", go.transform).transform;
-            player.firePos = Obj("firePos", go.transform, new Vector3(0, 1.4f, 1.2f)).transform;
-            go.AddComponent<NavMeshAgent>().speed = 10;
-            Sphere(go, 0.8f, false, new Vector3(0, 1, 0));
-        });
+            Asset("Prefabs/Player/Player_" + id, Player);
+        }
         Asset("Prefabs/Enemy/Enemy_1", go =>
         {
             go.tag = "Enemy";
@@ -211,7 +204,7 @@ public abstract class World : IDisposable
             { "bullet_boss", go => { go.AddComponent<EnemyBulletCol>(); Body(go); Sphere(go, 0.2f, false, Vector3.zero); } },
             { "ShouLei", go => { go.AddComponent<ShouLeiCol>(); Body(go); Sphere(go, 0.3f, true, Vector3.zero); } },
             { "ShouLei_bao", go => { } },
-            { "HB", go => { go.tag = "HB"; Sphere(go, 0.5f, true, Vector3.zero); } },
+            { "HB", go => { go.tag = "HB"; Body(go); Sphere(go, 0.5f, true, Vector3.zero); } },
         });
         Pool("HpPool", null, new Dictionary<string, Action<GameObject>>
         {
@@ -231,11 +224,17 @@ public abstract class World : IDisposable
         playingObj.SetActive(true);
     }
 
-    static readonly string[] panelFields =
+    static void Player(GameObject go)
     {
-        "mainPanel", "gamePanel", "passPanel", "failPanel", "revivePanel", "getNewSkinPanel",
-        "commentPanel", "skinPanel", "lotteryPanel", "settingPanel", "pausePanel",
-    };
+        go.tag = "Player";
+        Obj("Model", go.transform).AddComponent<Animator>();
+        PlayerCol player = go.AddComponent<PlayerCol>();
+        player.QiangPos = Obj("QiangPos", go.transform).transform;
+        player.San = Obj("San", go.transform).transform;
+        player.firePos = Obj("firePos", go.transform, new Vector3(0, 1.4f, 1.2f)).transform;
+        go.AddComponent<NavMeshAgent>().speed = 10;
+        Sphere(go, 0.8f, false, new Vector3(0, 1, 0));
+    }
 
     /// <summary>
     /// The UI prefab, inactive as the loader leaves it: every panel with its fields filled by

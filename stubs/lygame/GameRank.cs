@@ -29,9 +29,12 @@ namespace lygame
             Debug.Log("[rank] default user of mode " + modeId + ": " + user.userName);
         }
 
+        // Test knob: the code that updateRankInfo answers (0, success, by default).
+        public static int updateRankRetCode = 0;
+
         public static void updateRankInfo(string modeId, string type, Action<int> cb)
         {
-            cb(0);
+            cb(updateRankRetCode);
         }
 
         public static UserInfo getSelfInfo(string modeId)

@@ -30,7 +30,8 @@ namespace lygame
 
         private static readonly string[] badWords = { "fuck", "shit", "bitch", "傻逼", "操你" };
 
-        // Puts the stand-in back to its defaults: the knobs of LyAds and LyGames, the stored rank info, the last toast.
+        // Puts the stand-in back to its defaults: the knobs of LyAds and LyGames, the stored rank info and its
+        // answer code, the last toast.
         public static void ResetStandIn()
         {
             LyAds.hasVideo = true;
@@ -38,6 +39,7 @@ namespace lygame
             safeInsets = new Rect();
             lastToast = null;
             GameRank.Forget();
+            GameRank.updateRankRetCode = 0;
         }
 
         public static bool checkSignature()
