@@ -70,19 +70,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.Finish();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-            {
-                if (co.routine == routine) co.Finish();
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray()) co.Finish();
@@ -95,8 +82,6 @@ namespace UnityEngine
         }
 
         public void CancelInvoke() { invokes.Clear(); }
-
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.methodName == methodName); }
     }
 
     internal sealed class Invocation

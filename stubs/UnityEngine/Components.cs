@@ -47,7 +47,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
         // Not Unity members, for the tests: the last clip played (Play or PlayOneShot), the volume it played at
@@ -61,8 +60,6 @@ namespace UnityEngine
             isPlaying = true;
             Played(clip, volume);
         }
-
-        public void Stop() { isPlaying = false; }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { Played(clip, volume * volumeScale); }
 

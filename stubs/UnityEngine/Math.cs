@@ -366,11 +366,6 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        }
-
         public static float Repeat(float t, float length)
         {
             return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
@@ -387,14 +382,11 @@ namespace UnityEngine
     {
         private static readonly System.Random rng = new System.Random();
 
-        // A float from 0 to 1, both ends included.
-        public static float value { get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
-
         // Upper bound excluded; min when max <= min.
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 
         // Both bounds included.
-        public static float Range(float min, float max) { return min + (max - min) * value; }
+        public static float Range(float min, float max) { return min + (max - min) * (rng.Next(0, (1 << 24) + 1) / (float)(1 << 24)); }
 
         public static Vector3 insideUnitSphere
         {

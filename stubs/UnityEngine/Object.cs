@@ -90,12 +90,6 @@ namespace UnityEngine
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
 
-        // E.g. new GameObject("Hp", typeof(RectTransform)) for a UI object.
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type type in components) Host.AddComponent(this, type);
-        }
-
         internal GameObject(string name, bool inScene)
         {
             objName = name;
@@ -184,7 +178,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
 }

@@ -18,13 +18,10 @@ namespace UnityEngine
         private static float scale = 1f;
 
         public static float time { get { return (float)timeD; } }
-        public static float unscaledTime { get { return (float)unscaledD; } }
-        public static float realtimeSinceStartup { get { return (float)unscaledD; } }
         // Also inside FixedUpdate, where it is the fixed step (one per frame here).
         public static float deltaTime { get { return Frame * scale; } }
         public static float unscaledDeltaTime { get { return Frame; } }
         public static float fixedDeltaTime { get { return Frame; } }
-        public static int frameCount { get { return Host.frame; } }
 
         public static float timeScale
         {
@@ -120,7 +117,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine(exception); }
     }
@@ -215,16 +211,5 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            Save();
-        }
     }
 }

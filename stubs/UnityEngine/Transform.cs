@@ -39,12 +39,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return parentT == null ? localScale : Mul(parentT.lossyScale, localScale); }
