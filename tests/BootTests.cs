@@ -140,11 +140,7 @@ public class BootTests : World
     public void LevelsPastTheTableWrapAndGrowInHp(int level, int enemies, int hp)
     {
         Data.currentLv = level;
-        Singleton<WaterShooty_DataManager>.Instance.SaveByJson();
-        Level();
-        UI();
-        Obj("ScenceLoad", null).AddComponent<WaterShooty_ScenceLoad>();
-        Host.Step();
+        StartLevel();
 
         Transform enemys = GameObject.Find("Enemys").transform;
         if (enemies == 0)
@@ -203,10 +199,7 @@ public class BootTests : World
         Assert.Equal(new[] { true, false, true }, data.gunSkinList.GetRange(0, 3));
         Assert.Equal(new[] { true, true, false }, data.playerSkinList.GetRange(0, 3));
 
-        Level();
-        UI();
-        Obj("ScenceLoad", null).AddComponent<WaterShooty_ScenceLoad>();
-        Host.Step();
+        StartLevel();
         AudioSource source = AudioManager.Instance.GetComponent<AudioSource>();
         Action<string> played = clip =>
         {

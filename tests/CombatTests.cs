@@ -18,11 +18,7 @@ public class CombatTests : World
             PlayerPrefs.SetInt("WaterShooty_isFirstPlayer", 0);
         }
         Data.currentLv = level;
-        Singleton<WaterShooty_DataManager>.Instance.SaveByJson();
-        Level();
-        UI();
-        Obj("ScenceLoad", null).AddComponent<WaterShooty_ScenceLoad>();
-        Host.Step();
+        StartLevel();
         game = Panel<WaterShooty_GamePanel>();
         main = Panel<WaterShooty_MainPanel>();
         return playing.player.GetComponent<PlayerCol>();

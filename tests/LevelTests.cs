@@ -5,22 +5,11 @@ using Xunit;
 
 public class LevelTests : World
 {
-    WaterShooty_ScenceLoad StartLevel()
-    {
-        Level();
-        UI();
-        GameObject go = Obj("ScenceLoad", null);
-        WaterShooty_ScenceLoad load = go.AddComponent<WaterShooty_ScenceLoad>();
-        Host.Step();
-        return load;
-    }
-
     [Fact]
     public void J2_LevelStartSpawnsPlayerAndEnemies()
     {
         Data.currentLv = 2;
         Data.index = 2;
-        Singleton<WaterShooty_DataManager>.Instance.SaveByJson();
         WaterShooty_ScenceLoad load = StartLevel();
 
         Assert.True(ui.activeSelf);

@@ -13,12 +13,9 @@ public class PanelTests : World
     WaterShooty_MainPanel main;
     PlayerCol player;
 
-    void StartLevel()
+    void StartMenu()
     {
-        Level();
-        UI();
-        Obj("ScenceLoad", null).AddComponent<WaterShooty_ScenceLoad>();
-        Host.Step();
+        StartLevel();
         main = Panel<WaterShooty_MainPanel>();
         player = playing.player.GetComponent<PlayerCol>();
     }
@@ -27,8 +24,7 @@ public class PanelTests : World
     void Play()
     {
         Data.currentLv = 2;
-        Singleton<WaterShooty_DataManager>.Instance.SaveByJson();
-        StartLevel();
+        StartMenu();
         main.StartGameClick();
         Host.Step();
     }
@@ -75,7 +71,7 @@ public class PanelTests : World
         PlayerPrefs.SetInt("Month", DateTime.Now.Month);
         PlayerPrefs.SetInt("Day", DateTime.Now.Day);
         WaterShooty_GameLoder.isOpenRedPacket = true;
-        StartLevel();
+        StartMenu();
 
         Assert.Equal("345", main.cointCount.text);
         Assert.Equal("4", main.currentLvTxt.text);
@@ -116,7 +112,7 @@ public class PanelTests : World
     [Fact]
     public void J4_PromoIcons()
     {
-        StartLevel();
+        StartMenu();
         Host.Step(2);
         foreach (Button promo in new[] { main.promoBtn1, main.promoBtn2 })
         {
@@ -235,7 +231,7 @@ public class PanelTests : World
     [Fact]
     public void J14_Fail()
     {
-        StartLevel();
+        StartMenu();
         WaterShooty_FailPanel fail = Panel<WaterShooty_FailPanel>();
         main.gameObject.SetActive(false);
 
@@ -260,7 +256,7 @@ public class PanelTests : World
     public void J22_RedPackets()
     {
         WaterShooty_GameLoder.isOpenRedPacket = true;
-        StartLevel();
+        StartMenu();
         RedPacketPanelCol red = Panel<RedPacketPanelCol>();
 
         // The new player's packet that the menu opened.

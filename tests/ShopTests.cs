@@ -10,13 +10,9 @@ public class ShopTests : World
     WaterShooty_MainPanel menu;
     WaterShooty_SkinPanel shop;
 
-    void StartLevel()
+    void StartMenu()
     {
-        Singleton<WaterShooty_DataManager>.Instance.SaveByJson();
-        Level();
-        UI();
-        Obj("ScenceLoad", null).AddComponent<WaterShooty_ScenceLoad>();
-        Host.Step();
+        StartLevel();
         menu = Panel<WaterShooty_MainPanel>();
         shop = Panel<WaterShooty_SkinPanel>();
     }
@@ -58,7 +54,7 @@ public class ShopTests : World
             Data.gunSkinList[i] = i != 3;
             Data.playerSkinList[i] = i != 2;
         }
-        StartLevel();
+        StartMenu();
         WaterShooty_GetNewSkinPanel offer = Panel<WaterShooty_GetNewSkinPanel>();
 
         offer.gameObject.SetActive(true);
@@ -97,7 +93,7 @@ public class ShopTests : World
         Data.gunID = 1002;
         Data.danceList[1] = true;
         Data.danceID = 3001;
-        StartLevel();
+        StartMenu();
         Singleton<LimitTimeMgr>.Instance.SetVideoSkinDeadline("gun1002", Deadline(-1));
         Singleton<LimitTimeMgr>.Instance.SetVideoSkinDeadline("gun1003", Deadline(3600));
         OpenShop();
@@ -158,7 +154,7 @@ public class ShopTests : World
     public void ShopCoinUnlock_NeedsThePrice(int coins, bool unlocks)
     {
         Data.coinsCount = coins;
-        StartLevel();
+        StartMenu();
         OpenShop();
         Click(shop.weaponList.GetChild(1).GetComponent<Button>());
         Click(shop.unlockBtn);
@@ -185,7 +181,7 @@ public class ShopTests : World
     public void J17_TrialCountdownTicksAndStopsWhenDisabled()
     {
         Data.gunSkinList[2] = true;
-        StartLevel();
+        StartMenu();
         Singleton<LimitTimeMgr>.Instance.SetVideoSkinDeadline("gun1002", Deadline(3600.5));
         OpenShop();
         WaterShooty_GunSkinItems item = shop.weaponList.GetChild(2).GetComponent<WaterShooty_GunSkinItems>();
@@ -216,7 +212,7 @@ public class ShopTests : World
     public void J18_UnlockTipShowsTheWayAndUnlocksByVideoOrCoins()
     {
         Data.coinsCount = 239;
-        StartLevel();
+        StartMenu();
         OpenShop();
         WaterShooty_UnlockTipPanel tip = Panel<WaterShooty_UnlockTipPanel>();
 
@@ -298,7 +294,7 @@ public class ShopTests : World
     [Fact]
     public void J19_PrizeWheelFreeDailyThenCoinsOrVideo()
     {
-        StartLevel();
+        StartMenu();
         WaterShooty_LotteryPanel wheel = Panel<WaterShooty_LotteryPanel>();
         wheel.getPrizePanel.SetActive(false);
         Click(menu.lotteryBtn);
@@ -364,7 +360,7 @@ public class ShopTests : World
     [Fact]
     public void J20_SettingsNameGenderVolumesAndConfirm()
     {
-        StartLevel();
+        StartMenu();
         WaterShooty_SettingPanel set = Panel<WaterShooty_SettingPanel>();
         Click(menu.settingBtn);
         Host.Step();
@@ -420,7 +416,7 @@ public class ShopTests : World
     public void J21_RatingAddsCoinsAndCloseHides()
     {
         Data.coinsCount = 20;
-        StartLevel();
+        StartMenu();
         WaterShooty_CommentPanel comment = Panel<WaterShooty_CommentPanel>();
         comment.gameObject.SetActive(true);
         Click(comment.commentBtn);

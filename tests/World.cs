@@ -224,6 +224,17 @@ public abstract class World : IDisposable
         playingObj.SetActive(true);
     }
 
+    /// <summary>The level scene as it opens on the saved game: its objects, the UI prefab and ScenceLoad.</summary>
+    protected WaterShooty_ScenceLoad StartLevel()
+    {
+        Singleton<WaterShooty_DataManager>.Instance.SaveByJson();
+        Level();
+        UI();
+        WaterShooty_ScenceLoad load = Obj("ScenceLoad", null).AddComponent<WaterShooty_ScenceLoad>();
+        Host.Step();
+        return load;
+    }
+
     static void Player(GameObject go)
     {
         go.tag = "Player";

@@ -44,30 +44,16 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
 
-        // Not Unity members, for the tests: the last clip played (Play or PlayOneShot), the volume it played at
-        // (volume, times volumeScale for a one-shot) and how many plays so far.
+        // Not Unity members, for the tests: the last clip played and the volume it played at.
         public AudioClip lastPlayedClip { get; private set; }
         public float lastPlayedVolume { get; private set; }
-        public int playCount { get; private set; }
 
-        public void Play()
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
-            isPlaying = true;
-            Played(clip, volume);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { Played(clip, volume * volumeScale); }
-
-        private void Played(AudioClip played, float at)
-        {
-            lastPlayedClip = played;
-            lastPlayedVolume = at;
-            playCount++;
+            lastPlayedClip = clip;
+            lastPlayedVolume = volume * volumeScale;
         }
     }
 }

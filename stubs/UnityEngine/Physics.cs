@@ -4,14 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode
-    {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
-    }
-
     // Mass 1. Moved at the physics step: gravity (-9.81 y) when useGravity, then a pending MovePosition or the
     // velocity.
     public class Rigidbody : Component
@@ -34,10 +26,10 @@ namespace UnityEngine
             hasMove = true;
         }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        // A force over one fixed step, on a mass of 1.
+        public void AddForce(Vector3 force)
         {
-            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) force = force * Time.fixedDeltaTime;
-            velocity = velocity + force;
+            velocity = velocity + force * Time.fixedDeltaTime;
         }
     }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static float time { get { return (float)timeD; } }
         // Also inside FixedUpdate, where it is the fixed step (one per frame here).
         public static float deltaTime { get { return Frame * scale; } }
-        public static float unscaledDeltaTime { get { return Frame; } }
         public static float fixedDeltaTime { get { return Frame; } }
 
         public static float timeScale
@@ -45,13 +44,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Mouse0 = 323
+        Escape = 27
     }
 
     public static class Input
@@ -62,14 +55,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android = 11
     }
 
     public static class Application
@@ -96,9 +82,6 @@ namespace UnityEngine
     public enum ScreenOrientation
     {
         Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
         AutoRotation = 5
     }
 
