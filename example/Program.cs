@@ -19,7 +19,7 @@ public static class Program
         gameLoder.txtLoad = new GameObject("TxtLoad").AddComponent<Text>();
         loader.SetActive(true);
 
-        string shown = null;
+        string shown = "";
         Host.StepUntil(() =>
         {
             if (gameLoder.txtLoad.text != shown)

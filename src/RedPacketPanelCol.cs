@@ -52,7 +52,6 @@ public class RedPacketPanelCol : MonoSingleton<RedPacketPanelCol>
     {
         redType = type;
         nextPanel = next;
-        openBtn.interactable = true;
         gameObject.SetActive(true);
     }
 
@@ -78,9 +77,6 @@ public class RedPacketPanelCol : MonoSingleton<RedPacketPanelCol>
                     data.isFirstRedPacket = true;
                 }
                 Singleton<WaterShooty_DataManager>.Instance.SaveByJson();
-                //一个红包只能领一次
-                openBtn.interactable = false;
-                AudioManager.Instance.PlaySound(Sound.huodejiangli, 1.0f);
             }
         };
         LyAds.openAd("hongbao_game", cb, closeCb);

@@ -216,9 +216,10 @@ public class BootTests : World
         Seconds(0.26f);
         played("10");
 
-        RedPacketPanelCol red = Panel<RedPacketPanelCol>();
-        red.ActiveRedPanel(RedTypes.xyRed, null);
-        Click(red.openBtn);
+        WaterShooty_LotteryPanel lottery = Panel<WaterShooty_LotteryPanel>();
+        lottery.gameObject.SetActive(true);
+        Click(lottery.lotteryBtn);
+        Seconds(3.1f);
         played("21");
     }
 }

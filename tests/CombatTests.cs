@@ -301,20 +301,22 @@ public class CombatTests : World
     {
         PlayerCol player = StartLevel(2);
         playing.isPlaying = true;
-        var cases = new List<(string name, Action before, float hp)>
+        string[] names = { "not shooting", "shield up", "shooting", "grace", "grace over", "third hit" };
+        Action[] before =
         {
-            ("not shooting", () => { }, 3),
-            ("shield up", () => { player.PointDownFire(); player.isOpenSan = true; }, 3),
-            ("shooting", () => player.isOpenSan = false, 2),
-            ("grace", () => { player.PointUpFire(); Seconds(2.4f); player.PointDownFire(); }, 2),
-            ("grace over", () => Seconds(0.12f), 1),
-            ("third hit", () => { player.PointUpFire(); Seconds(2.5f); player.PointDownFire(); }, 0),
+            () => { },
+            () => { player.PointDownFire(); player.isOpenSan = true; },
+            () => player.isOpenSan = false,
+            () => { player.PointUpFire(); Seconds(2.4f); player.PointDownFire(); },
+            () => Seconds(0.12f),
+            () => { player.PointUpFire(); Seconds(2.5f); player.PointDownFire(); },
         };
-        foreach (var c in cases)
+        float[] hp = { 3, 3, 2, 2, 1, 0 };
+        for (int i = 0; i < names.Length; i++)
         {
-            c.before();
+            before[i]();
             player.PlayerDie();
-            Assert.True(c.hp == player.CurrentHp, c.name + ": hp " + player.CurrentHp);
+            Assert.True(hp[i] == player.CurrentHp, names[i] + ": hp " + player.CurrentHp);
         }
         Assert.Equal(State.die, player.currentState);
     }

@@ -24,7 +24,7 @@ namespace UnityEngine
         internal static int frame;
         internal static bool quitted;
 
-        private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
         // Application.Quit was called.
         public static bool Quitted { get { return quitted; } }
@@ -228,7 +228,7 @@ namespace UnityEngine
         internal static MethodInfo FindMethod(Type type, string name)
         {
             MethodInfo found;
-            if (methods.TryGetValue((type, name), out found)) return found;
+            if (methods.TryGetValue(type.FullName + "." + name, out found)) return found;
             for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -240,7 +240,7 @@ namespace UnityEngine
                     }
                 }
             }
-            methods[(type, name)] = found;
+            methods[type.FullName + "." + name] = found;
             return found;
         }
 

@@ -59,7 +59,7 @@ namespace UnityEngine
 
         private static TextAsset LoadText(string path)
         {
-            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
             string name = Path.GetFileName(path);
             if (!Directory.Exists(dir)) return null;
             foreach (string file in Directory.GetFiles(dir, name + ".*"))

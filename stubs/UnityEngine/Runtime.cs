@@ -190,7 +190,7 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Remove(key);
-            Data.strings[key] = value ?? "";
+            Data.strings[key] = value == null ? "" : value;
             Save();
         }
 
