@@ -215,6 +215,7 @@ public class BootTests : World
         Panel<WaterShooty_MainPanel>().DownFire();
         Seconds(0.26f);
         played("10");
+        Panel<WaterShooty_MainPanel>().UpFire();
 
         WaterShooty_LotteryPanel lottery = Panel<WaterShooty_LotteryPanel>();
         lottery.gameObject.SetActive(true);

@@ -134,14 +134,14 @@ namespace UnityEngine
             Starts();
             if (Time.timeScale > 0f)
             {
-                foreach (MonoBehaviour b in Live()) if (b.live && b.started) Send(b, "FixedUpdate");
+                foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.live && b.started) Send(b, "FixedUpdate");
                 PhysicsWorld.Step(Time.deltaTime);
             }
             Starts();
-            foreach (MonoBehaviour b in Live()) if (b.live && b.started) Send(b, "Update");
+            foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.live && b.started) Send(b, "Update");
             RunDelayed(false);
-            foreach (NavMeshAgent agent in Agents()) if (agent.live) agent.Move(Time.deltaTime);
-            foreach (MonoBehaviour b in Live()) if (b.live && b.started) Send(b, "LateUpdate");
+            foreach (NavMeshAgent agent in Live<NavMeshAgent>()) if (agent.live) agent.Move(Time.deltaTime);
+            foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.live && b.started) Send(b, "LateUpdate");
             RunDelayed(true);
             FlushDestroys();
             down.Clear();
@@ -149,7 +149,7 @@ namespace UnityEngine
 
         private static void Starts()
         {
-            foreach (MonoBehaviour b in Live())
+            foreach (MonoBehaviour b in Live<MonoBehaviour>())
             {
                 if (b.live && !b.started)
                 {
@@ -159,32 +159,17 @@ namespace UnityEngine
             }
         }
 
-        // Snapshot of the enabled behaviours on active objects.
-        private static List<MonoBehaviour> Live()
+        // Snapshot of the enabled behaviours of that type on active objects.
+        private static List<T> Live<T>() where T : Behaviour
         {
-            List<MonoBehaviour> list = new List<MonoBehaviour>();
+            List<T> list = new List<T>();
             foreach (GameObject go in objects)
             {
                 if (!go.activeInHierarchy) continue;
                 foreach (Component c in go.components)
                 {
-                    MonoBehaviour b = c as MonoBehaviour;
+                    T b = c as T;
                     if (b != null && b.live) list.Add(b);
-                }
-            }
-            return list;
-        }
-
-        private static List<NavMeshAgent> Agents()
-        {
-            List<NavMeshAgent> list = new List<NavMeshAgent>();
-            foreach (GameObject go in objects)
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (Component c in go.components)
-                {
-                    NavMeshAgent a = c as NavMeshAgent;
-                    if (a != null) list.Add(a);
                 }
             }
             return list;
