@@ -29,7 +29,6 @@ namespace UnityEngine
         // Reference identity (so lists never confuse two destroyed objects); Equals(null) holds once destroyed.
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
@@ -46,10 +45,6 @@ namespace UnityEngine
         {
             return Host.Clone(original, null, true, position, rotation);
         }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return Host.Clone(original, parent, true, position, rotation);
-        }
 
         // Takes effect at the end of the frame: OnDisable, OnDestroy, then the object is gone (== null).
         public static void Destroy(Object obj)
@@ -59,8 +54,6 @@ namespace UnityEngine
 
         // Loading a scene destroys nothing here, so this only accepts the call.
         public static void DontDestroyOnLoad(Object target) { }
-
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType<T>(false); }
 
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object
         {
@@ -87,7 +80,6 @@ namespace UnityEngine
         internal bool inScene = true;
         internal bool dying;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool inScene)
