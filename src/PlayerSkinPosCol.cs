@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds the preview skin; ChangeWeapon and ChangeDanceAction need ChangeSkin to have run first,
-/// because playerSkin is only set there.
+/// Holds the preview skin; Awake puts on the saved skin, so ChangeWeapon and ChangeDanceAction
+/// always find one.
 /// </summary>
 public class PlayerSkinPosCol : MonoBehaviour
 {
@@ -10,6 +10,7 @@ public class PlayerSkinPosCol : MonoBehaviour
     GameObject playerSkin;
     void Awake()
     {
+        ChangeSkin(Singleton<WaterShooty_DataManager>.Instance.data.skinID);
     }
     void Start()
     {

@@ -198,8 +198,8 @@ public class WaterShooty_GamePanel : MonoSingleton<WaterShooty_GamePanel>
     public void PointDown()
     {
         isDown = true;
-        // Step 0 is the first tutorial step: the press resumes time, starts play and fires. Step 1
-        // is set by FinalLead: the press ends the tutorial for good.
+        // Step 0 is the plain press: it resumes time, starts play and fires. Step 1 is set by
+        // FinalLead: the press ends the tutorial for good and goes back to step 0.
         switch (putDownModel)
         {
             case 0:
@@ -214,6 +214,8 @@ public class WaterShooty_GamePanel : MonoSingleton<WaterShooty_GamePanel>
                 Time.timeScale = 1;
                 PlayerPrefs.SetInt("WaterShooty_isFirstPlayer", 0);
                 LeadTip.SetActive(false);
+                putDownModel = 0;
+                isSecondLead = false;
                 break;
             default:
                 break;

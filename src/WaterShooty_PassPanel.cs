@@ -116,13 +116,10 @@ public class WaterShooty_PassPanel : MonoBehaviour
         LyAds.openAd(Singleton<Const>.Instance.AdList[5], cb, closeCb);
     }
 
-    /// <summary>
-    /// The back path also runs ReturnMainScene, so it still adds coins using whatever isSanBei was
-    /// left at.
-    /// </summary>
     void BackMainPanel()
     {
         model = 2;
+        isSanBei = false;
         ReturnMainScene();
     }
 

@@ -264,6 +264,15 @@ public class CombatTests : World
         Assert.Equal(1f, Time.timeScale);
         Assert.False(lead.activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("WaterShooty_isFirstPlayer"));
+
+        // Level 1 plays on in the same session: a press fires and hits, a release freezes nothing.
+        game.PointUp();
+        float hp = Enemies<EnemyCol>().Sum(e => e.Hp);
+        game.PointDown();
+        Assert.True(Host.StepUntil(() => Enemies<EnemyCol>().Sum(e => e.Hp) < hp, 100));
+        game.PointUp();
+        Seconds(2.1f);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -107,6 +107,21 @@ public class PanelTests : World
         }
         // The trial skin's rebuild leaves one player: the one PlayingCol holds.
         Assert.Same(playing.player, GameObject.FindGameObjectWithTag("Player"));
+
+        // A one-day trial gun, back the next day, with an owned outfit on.
+        Host.Clear();
+        Data.playerSkinList[1] = Data.gunSkinList[2] = true;
+        Data.skinID = 2001;
+        Data.gunID = 1002;
+        Singleton<LimitTimeMgr>.Instance.SetVideoSkinDeadline("gun1002", past);
+        StartMenu();
+        Host.Step();
+        Assert.Equal("4", main.currentLvTxt.text);
+        Assert.Equal(1000, Saved().gunID);
+        Transform skin = playing.PlayerSkin.GetComponent<PlayerSkinPosCol>().skinPos.GetChild(0);
+        Assert.Equal("PlayerSkin_2001(Clone)", skin.name);
+        Assert.Equal("Weapon_1000(Clone)", skin.GetComponent<PlayerSkinCol>().QiangPos.GetChild(0).name);
+        Assert.Equal("Weapon_1000(Clone)", player.QiangPos.GetChild(0).name);
     }
 
     [Fact]
@@ -226,6 +241,11 @@ public class PanelTests : World
         Seconds(1.1f);
         Assert.Equal(400, Saved().coinsCount);
         Assert.Equal("Map_2", SceneManager.GetActiveScene().name);
+
+        // Back on the next pass pays 80 again, not the video's 240.
+        main.PassLv();
+        Click(pass.backBtn);
+        Assert.Equal(480, Saved().coinsCount);
     }
 
     [Fact]
