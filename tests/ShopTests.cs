@@ -144,6 +144,17 @@ public class ShopTests : World
         Assert.False(Badge(shop.weaponList, 2, 3).activeSelf);
         Assert.True(Badge(shop.weaponList, 2, 1).activeSelf);
         Assert.Equal("Weapon_1002(Clone)", PreviewWeapon());
+
+        // Gun 1004 after outfit 2004: its own way and price, which 50 coins don't reach.
+        Data.coinsCount = 50;
+        Click(shop.skinList.GetChild(4).GetComponent<Button>());
+        Click(shop.weaponList.GetChild(4).GetComponent<Button>());
+        Assert.Equal("金币解锁", shop.conditionTxt.text);
+        Assert.Equal("1500", shop.priceTxt.text);
+        Click(shop.unlockBtn);
+        Assert.True(Tip().activeSelf);
+        Assert.Equal(50, Data.coinsCount);
+        Assert.False(Data.gunSkinList[4]);
     }
 
     // The coin checks through the shop's unlock button: gun 1001 costs 300.
@@ -216,12 +227,12 @@ public class ShopTests : World
         OpenShop();
         WaterShooty_UnlockTipPanel tip = Panel<WaterShooty_UnlockTipPanel>();
 
-        tip.currentID = 1004;
+        tip.currentID = 2003;
         tip.gameObject.SetActive(true);
         Host.Step();
-        Assert.Equal("黄金加特林", tip.skinNameTxt.text);
-        Assert.Equal("转盘大奖，金光闪闪，水花四溅。", tip.descriptionTxt.text);
-        Assert.Equal("抽奖可获得", tip.conditionTxt.text);
+        Assert.Equal("宇航服", tip.skinNameTxt.text);
+        Assert.Equal("通过第10关解锁，太空来的水枪手。", tip.descriptionTxt.text);
+        Assert.Equal("通过第10关解锁", tip.conditionTxt.text);
         Assert.True(tip.conditionTxt.gameObject.activeSelf);
         Assert.False(tip.unlockBtn.gameObject.activeSelf);
 

@@ -42,9 +42,10 @@ namespace lygame
             GameRank.updateRankRetCode = 0;
         }
 
+        // The publisher's check that this is its signed build: a stand-in never passes it.
         public static bool checkSignature()
         {
-            return true;
+            return false;
         }
 
         public static void showToast(string msg)
