@@ -102,7 +102,7 @@ public class SkinConfigData
     public int ID;
     public string SkinName;
     public string Introduction;
-    //解锁方式：1 视频，2 金币，3 第10关，4 转盘
+    //解锁方式：1 视频，2 金币，3 第10关（商店只显示这三种）
     public int Condition;
     public int Prices;
     public string SkinPicPath;

@@ -115,12 +115,10 @@ public class PanelTests : World
         Data.gunID = 1002;
         Singleton<LimitTimeMgr>.Instance.SetVideoSkinDeadline("gun1002", past);
         StartMenu();
-        Host.Step();
         Assert.Equal("4", main.currentLvTxt.text);
         Assert.Equal(1000, Saved().gunID);
-        Transform skin = playing.PlayerSkin.GetComponent<PlayerSkinPosCol>().skinPos.GetChild(0);
-        Assert.Equal("PlayerSkin_2001(Clone)", skin.name);
-        Assert.Equal("Weapon_1000(Clone)", skin.GetComponent<PlayerSkinCol>().QiangPos.GetChild(0).name);
+        Assert.Equal("Weapon_1000(Clone)", PreviewWeapon());
+        Assert.Equal("PlayerSkin_2001(Clone)", playing.PlayerSkin.GetComponent<PlayerSkinPosCol>().skinPos.GetChild(0).name);
         Assert.Equal("Weapon_1000(Clone)", player.QiangPos.GetChild(0).name);
     }
 

@@ -33,14 +33,6 @@ public class ShopTests : World
         return list.GetChild(item).GetChild(child).gameObject;
     }
 
-    /// <summary>The weapon held by the menu's preview skin.</summary>
-    string PreviewWeapon()
-    {
-        Host.Step();
-        Transform skin = playing.PlayerSkin.GetComponent<PlayerSkinPosCol>().skinPos.GetChild(0);
-        return skin.GetComponent<PlayerSkinCol>().QiangPos.GetChild(0).name;
-    }
-
     static GameObject Tip()
     {
         return PoolManager.Pools["Tips"].transform.GetChild(0).gameObject;

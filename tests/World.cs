@@ -64,6 +64,14 @@ public abstract class World : IDisposable
         Host.Step((int)Math.Round(seconds / 0.02f));
     }
 
+    /// <summary>The weapon held by the menu's preview skin, once the frame's destroys are done.</summary>
+    protected string PreviewWeapon()
+    {
+        Host.Step();
+        Transform skin = playing.PlayerSkin.GetComponent<PlayerSkinPosCol>().skinPos.GetChild(0);
+        return skin.GetComponent<PlayerSkinCol>().QiangPos.GetChild(0).name;
+    }
+
     protected static T Panel<T>() where T : Component
     {
         return UnityEngine.Object.FindObjectOfType<T>(true);
