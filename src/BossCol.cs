@@ -104,7 +104,8 @@ public class BossCol : MonoBehaviour
     }
     private void OnDestroy()
     {
-        if (txtHP && txtHP.gameObject.activeInHierarchy)
+        // A dead boss's label went back to the pool at its death and may be an enemy's by now.
+        if (txtHP && !isDie && txtHP.gameObject.activeInHierarchy)
             PoolManager.Pools["HpPool"].Despawn(txtHP);
     }
     void EnemyDie()

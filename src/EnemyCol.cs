@@ -48,6 +48,9 @@ public class EnemyCol : MonoBehaviour
                 // clears the level.
                 player.GetComponent<PlayerCol>().killEnemyCount++;
                 StopCoroutine("LoopEmemyShoot");
+                // A burst under way ends with the enemy, as a finished burst does.
+                StopCoroutine("EnemyShoot");
+                Singleton.Singleton<WaterShooty_DataManager>.Instance.isEmeyShooting = false;
                 animator.SetTrigger("die");
                 currentLv = gameData.currentLv;
                 // Past the last configured level, the config id wraps and is offset by 100. With
@@ -100,7 +103,8 @@ public class EnemyCol : MonoBehaviour
     private void OnDestroy()
     {
         StopAllCoroutines();
-        if (txtHP && txtHP.gameObject.activeInHierarchy)
+        // A dead enemy's label went back to the pool at its death and may be another enemy's by now.
+        if (txtHP && !isDie && txtHP.gameObject.activeInHierarchy)
             PoolManager.Pools["HpPool"].Despawn(txtHP);
     }
     /// <summary>

@@ -72,6 +72,8 @@ public class PlayerBulletCol : MonoBehaviour
     }
     private void DespawnBullet()
     {
+        // After a hit, the 2 second despawn would otherwise catch this bullet on its next use.
+        CancelInvoke();
         rigid.velocity = Vector3.zero;
         rigid.useGravity = false;
         PathologicalGames.PoolManager.Pools["Pool"].Despawn(this.transform);

@@ -55,6 +55,8 @@ public class ShouLeiCol : MonoBehaviour
     /// </summary>
     void DespawnShouLei()
     {
+        // After a hit, the 3 second despawn would otherwise catch this grenade on its next use.
+        CancelInvoke();
         // Physics state is reset before returning the object to the pool for reuse.
         rigid.velocity = Vector3.zero;
         rigid.useGravity = false;

@@ -45,6 +45,8 @@ public class WaterShooty_FailPanel : MonoBehaviour
 
         // An interstitial is requested every time the panel opens.
         lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[(int)WaterShooty_AdPosition.INTER]);
+        // The last opening's pulse loop is stopped before a new one starts.
+        getByAdsBtn.transform.DOKill();
         //检测视频广告是否完成了加载
         if (lygame.LyAds.isAdReady(Singleton<Const>.Instance.AdList[(int)WaterShooty_AdPosition.VIDEO]))
         {
@@ -66,8 +68,9 @@ public class WaterShooty_FailPanel : MonoBehaviour
         getCoinImg.gameObject.SetActive(true);
         txtGetCoinCount.text = "x" + 80;
         getCoinImg.transform.position = reStartBtn.transform.position;
-        // Disabled so a second tap cannot start a second coin flight and pay twice.
+        // Both claims are disabled so a second tap cannot start a second coin flight and pay twice.
         reStartBtn.interactable = false;
+        getByAdsBtn.interactable = false;
 
         //执行动画
         getCoinImg.transform.DOMove(coinCountImg.transform.position, 1).SetEase(Ease.InOutCirc).OnComplete(() =>
@@ -103,6 +106,7 @@ public class WaterShooty_FailPanel : MonoBehaviour
                 txtGetCoinCount.text = "x" + 240;
                 getCoinImg.transform.position = reStartBtn.transform.position;
                 reStartBtn.interactable = false;
+                getByAdsBtn.interactable = false;
 
                 getCoinImg.transform.DOMove(coinCountImg.transform.position, 1).SetEase(Ease.InOutCirc).OnComplete(() =>
                 {

@@ -133,13 +133,21 @@ public class WaterShooty_GameLoder : MonoBehaviour
         WWW getData = new WWW(_url);
         yield return getData;
         // On a request error the flag keeps its value, false unless set earlier; the scene loads
-        // in every case.
+        // in every case, also when the body is not JSON (then the switch is off).
         if (getData.error != null){
             Debug.Log(getData.error);
         }
         else
         {
-            ResultObj obj = JsonConvert.DeserializeObject<ResultObj>(getData.text);
+            ResultObj obj = new ResultObj();
+            try
+            {
+                obj = JsonConvert.DeserializeObject<ResultObj>(getData.text);
+            }
+            catch (JsonException e)
+            {
+                Debug.Log(e.Message);
+            }
             Debug.Log(obj.data);
             // Only "1" turns the switch on; "0" and any other value turn it off.
             if (obj.data == "0")
@@ -208,8 +216,9 @@ public class WaterShooty_GameLoder : MonoBehaviour
         //允许场景加载完成后切换场景
         _async.allowSceneActivation = true;
         // Created right after activation is allowed and left inactive, reachable later through the
-        // static uiObj.
+        // static uiObj; kept across scene loads, as the loading scene it is made in unloads.
         uiObj = Instantiate(Resources.Load<GameObject>("Prefabs/UI"));
+        DontDestroyOnLoad(uiObj);
         uiObj.SetActive(false);
     }
 

@@ -58,8 +58,9 @@ public class WaterShooty_GetNewSkinPanel : MonoBehaviour
         }
 
         idList = new List<int>();
-        // isGun flips on every enable, so offers alternate, starting with a gun.
-        if (isGun)
+        // isGun flips on every enable, so offers alternate, starting with a gun; a gun turn with
+        // every gun owned offers an outfit, and the next turn is a gun turn again.
+        if (isGun && data.gunSkinList.Contains(false))
         {
             isGun = false;
             for (int i = 0; i < data.gunSkinList.Count; i++)

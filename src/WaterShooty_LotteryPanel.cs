@@ -252,13 +252,13 @@ public class WaterShooty_LotteryPanel : MonoBehaviour
     /// </summary>
     public static int randRate(int[] rate, int total)
     {
-        // The int overload of Random.Range excludes its upper bound, so the value is 0..total
+        // The int overload of Random.Range excludes its upper bound, so the value is 1..total
         // inclusive.
-        int randomValue = UnityEngine.Random.Range(0, total + 1);//随机数
+        int randomValue = UnityEngine.Random.Range(1, total + 1);//随机数
         for (int i = 0; i < rate.Length; i++)
         {
             // This walks cumulative weights. For example, 20 with {1,16,23,...} goes 19, then 3,
-            // then -20, giving index 2. A value of 0 or 1 returns index 0.
+            // then -20, giving index 2. Only a value of 1 returns index 0.
             randomValue -= rate[i];
             if (randomValue <= 0)
             {

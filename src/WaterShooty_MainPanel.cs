@@ -367,7 +367,7 @@ public class WaterShooty_MainPanel : MonoSingleton<WaterShooty_MainPanel>
 
                         break;
                     }
-                    else
+                    else if (i == data.playerSkinList.Count - 1)
                     {
                         if (data.isOpenRedPacket)
                         {
@@ -560,6 +560,8 @@ public class WaterShooty_MainPanel : MonoSingleton<WaterShooty_MainPanel>
         Texture2D tex = targetFile.texture;
         // The sprite covers the whole texture, pivoted at its centre.
         Sprite sprite = Sprite.Create(targetFile.texture, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));//坐标
+        // The download is let go once its icon is made.
+        targetFile.Dispose();
         Image image = button.GetComponent<Image>();
         image.sprite = sprite;
         // Resizes the button to the icon's pixel size.

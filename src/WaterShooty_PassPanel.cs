@@ -38,13 +38,15 @@ public class WaterShooty_PassPanel : MonoBehaviour
         data = Singleton<WaterShooty_DataManager>.Instance.data;
         nextBtn.interactable = true;
         videoNextBtn.interactable = true;
+        backBtn.interactable = true;
         coinCountTxt.text = data.coinsCount.ToString();
         player = MonoSingleton<PlayingCol>.Instance.player;
-        // Buttons are made interactable again here because a previous claim disables nextBtn until
+        // Buttons are made interactable again here because a previous claim disables them until
         // the coin tween ends.
         LyAds.openAd(Singleton<Const>.Instance.AdList[9]);
         // The triple-coin button shows only if AdList[5] is ready when the panel opens; its pulse
-        // loop starts only in that case.
+        // loop starts only in that case, after the last opening's loop is stopped.
+        videoNextBtn.transform.DOKill();
         if (LyAds.isAdReady(Singleton<Const>.Instance.AdList[5]))
         {
             videoNextBtn.gameObject.SetActive(true);
@@ -69,9 +71,11 @@ public class WaterShooty_PassPanel : MonoBehaviour
         model = 0;
         txtGetCoinCount.text = "x" + 80;
         getCoinImg.transform.position = nextBtn.transform.position;
-        // Disabling nextBtn stops a second click from starting another tween and awarding coins
-        // twice.
+        // Disabling the buttons stops a second claim from starting another tween and awarding
+        // coins twice.
         nextBtn.interactable = false;
+        videoNextBtn.interactable = false;
+        backBtn.interactable = false;
         // isSanBei must be set before ReturnMainScene runs, since it picks 80 or 240 coins.
         isSanBei = false;
         getCoinImg.transform.DOMove(coinCountImg.transform.position, 1).SetEase(Ease.InOutCirc).OnComplete(delegate () {
@@ -105,6 +109,8 @@ public class WaterShooty_PassPanel : MonoBehaviour
                 txtGetCoinCount.text = "x" + 80 * 3;
                 getCoinImg.transform.position = nextBtn.transform.position;
                 nextBtn.interactable = false;
+                videoNextBtn.interactable = false;
+                backBtn.interactable = false;
                 isSanBei = true;
                 getCoinImg.transform.DOMove(coinCountImg.transform.position, 1).SetEase(Ease.InOutCirc).OnComplete(delegate () {
                     getCoinImg.gameObject.SetActive(false);

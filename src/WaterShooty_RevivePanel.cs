@@ -171,10 +171,12 @@ public class WaterShooty_RevivePanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets the pulse scale so the button is not left mid-tween size when shown again.
+    /// Stops the pulse and resets its scale so the button is not left mid-tween size when shown
+    /// again; OnEnable starts the pulse anew.
     /// </summary>
     private void OnDisable()
     {
+        reviveBtn.transform.DOKill();
         reviveBtn.transform.localScale = new Vector3(1, 1, 1);
     }
 }

@@ -122,9 +122,10 @@ public class BootTests : World
     [InlineData(200, "2", false)]
     [InlineData(500, "1", false)]
     [InlineData(0, "1", false)]
+    [InlineData(200, null, false)] // a body that is not JSON
     public void SwitchAnswersSetRedPacketsAndTheSceneLoads(int status, string data, bool on)
     {
-        using (new Switch(status, "{\"code\":\"0\",\"data\":\"" + data + "\"}"))
+        using (new Switch(status, data == null ? "<html>busy</html>" : "{\"code\":\"0\",\"data\":\"" + data + "\"}"))
         {
             Boot();
         }

@@ -102,6 +102,47 @@ public class CombatTests : World
         Assert.False(Panel<WaterShooty_PassPanel>().gameObject.activeSelf);
     }
 
+    // A bullet that hit is the next shot's: its first flight's 2 s despawn does not cut the second one short.
+    [Fact]
+    public void J5_AReusedBulletFliesItsWholeWay()
+    {
+        StartLevel(2);
+        EnemyCol enemy = Enemies<EnemyCol>()[0];
+        enemy.Hp = 1000;
+
+        main.DownFire();
+        Seconds(0.3f);
+        game.PointUp();
+        Seconds(1.5f);
+        game.PointDown();
+        Seconds(0.3f);
+        game.PointUp();
+        Seconds(1);
+        Assert.Equal(998, enemy.Hp);
+    }
+
+    // A kill mid-burst ends the burst; a restart within the 1.5 s of the dying keeps the new enemies' labels.
+    [Fact]
+    public void J6_AKilledEnemyStopsFiringAndLeavesTheNewLabelsAlone()
+    {
+        StartLevel(2);
+        WaterShooty_DataManager manager = Singleton<WaterShooty_DataManager>.Instance;
+        WaterShooty_PausePanel pause = Panel<WaterShooty_PausePanel>();
+
+        main.StartGameClick();
+        Assert.True(Host.StepUntil(() => manager.isEmeyShooting, 200));
+        Enemies<EnemyCol>()[0].Hp = 0;
+        Seconds(1);
+        Assert.Empty(Active("bullet_enemy"));
+        Assert.False(manager.isEmeyShooting);
+
+        Click(game.pauseBtn);
+        Host.Step();
+        Click(pause.reStartBtn);
+        Seconds(1);
+        Assert.Equal(2, PoolManager.Pools["HpPool"].transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+    }
+
     [Fact]
     public void J6_EnemyBurstsKillTheShootingPlayer()
     {
@@ -219,6 +260,23 @@ public class CombatTests : World
         Assert.Equal(6, Saved().currentLv);
         Assert.Equal(State.dance, player.currentState);
         Assert.False(boss);
+    }
+
+    // Likewise a grenade that hit: its first flight's 3 s despawn does not cut the next one short.
+    [Fact]
+    public void J8_AReusedGrenadeFliesItsWholeWay()
+    {
+        PlayerCol player = StartLevel(5);
+        BossCol boss = Assert.Single(Enemies<BossCol>());
+        boss.Hp = 1000;
+
+        main.StartGameClick();
+        player.RengLei();
+        Seconds(2.9f);
+        Assert.Equal(990, boss.Hp);
+        player.RengLei();
+        Seconds(1.5f);
+        Assert.Equal(980, boss.Hp);
     }
 
     [Fact]

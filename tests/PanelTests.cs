@@ -206,6 +206,10 @@ public class PanelTests : World
         die();
         Click(revive.reStartBtn);
         Assert.True(!Shown(revive) && Shown(game) && playing.isPlaying && player.CurrentHp == 3f);
+
+        // Hidden, the button stops pulsing at scale 1.
+        Seconds(1);
+        Assert.Equal(Vector3.one, revive.reviveBtn.transform.localScale);
     }
 
     [Fact]
@@ -244,6 +248,25 @@ public class PanelTests : World
         main.PassLv();
         Click(pass.backBtn);
         Assert.Equal(480, Saved().coinsCount);
+
+        // One claim a pass: taps during the coin flight pay nothing more.
+        main.PassLv();
+        Click(pass.nextBtn);
+        Click(pass.videoNextBtn);
+        Click(pass.backBtn);
+        Seconds(1.1f);
+        Assert.Equal(560, Saved().coinsCount);
+        main.PassLv();
+        Click(pass.videoNextBtn);
+        Click(pass.videoNextBtn);
+        Click(pass.backBtn);
+        Seconds(1.1f);
+        Assert.Equal(800, Saved().coinsCount);
+
+        // Every third level with an outfit locked opens the offer alone, not the pass panel first.
+        Data.currentLv = 9;
+        Assert.DoesNotContain("[ad] inter_pass", Output(() => main.PassLv()));
+        Assert.True(main.getNewSkinPanel.activeSelf && !Shown(pass));
     }
 
     [Fact]

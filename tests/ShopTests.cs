@@ -73,6 +73,13 @@ public class ShopTests : World
         Assert.True(Saved().playerSkinList[2]);
         Assert.False(Singleton<LimitTimeMgr>.Instance.CheckVideoSkin("skin2002"));
         Assert.InRange(Singleton<LimitTimeMgr>.Instance.GetTime("skin2002"), 86390, 86400);
+
+        // A gun turn with every gun owned offers an outfit.
+        offer.passPanel.SetActive(false);
+        Data.gunSkinList[3] = true;
+        Data.playerSkinList[4] = false;
+        offer.gameObject.SetActive(true);
+        Assert.Equal("超级英雄", offer.skinName.text);
     }
 
     // Also the trial expiry rule: gun 1002's deadline is past (relocked, the equipped gun falls back to 1000 and is
@@ -342,12 +349,12 @@ public class ShopTests : World
         Assert.NotEqual(still, wheel._dial.rotation);
     }
 
-    // Weights {1,16,23,2,23,35} over a draw of 0 to 100: index 0 takes 0 and 1, so the shares are {2,16,23,2,23,35}/101.
+    // Weights {1,16,23,2,23,35} over a draw of 1 to 100: the shares are the weights in 100.
     [Fact]
     public void RandRate_SharesFollowTheWeights()
     {
         int[] weights = { 1, 16, 23, 2, 23, 35 };
-        double[] expected = { 2, 16, 23, 2, 23, 35 };
+        double[] expected = { 1, 16, 23, 2, 23, 35 };
         int[] counts = new int[6];
         const int draws = 202000;
         for (int i = 0; i < draws; i++)
@@ -356,7 +363,7 @@ public class ShopTests : World
         }
         for (int i = 0; i < 6; i++)
         {
-            Assert.InRange((double)counts[i] / draws, expected[i] / 101 - 0.006, expected[i] / 101 + 0.006);
+            Assert.InRange((double)counts[i] / draws, expected[i] / 100 - 0.006, expected[i] / 100 + 0.006);
         }
     }
 

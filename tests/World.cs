@@ -77,9 +77,13 @@ public abstract class World : IDisposable
         return UnityEngine.Object.FindObjectOfType<T>(true);
     }
 
+    /// <summary>A tap: only a shown, interactable button takes it.</summary>
     protected static void Click(Button button)
     {
-        button.onClick.Invoke();
+        if (button.interactable && button.gameObject.activeInHierarchy)
+        {
+            button.onClick.Invoke();
+        }
     }
 
     protected static GameObject Obj(string name, Transform parent, Vector3 position)

@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): the Transform shortcuts DOMove, DOLocalMoveY, DOScale and DORotate.
+// Stand-in for DOTween (DG.Tweening): the Transform shortcuts DOMove, DOLocalMoveY, DOScale, DORotate and DOKill.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -34,6 +34,12 @@ namespace DG.Tweening
         {
             Vector3 start = target.rotation.eulerAngles;
             return new Tween(target, duration, p => target.rotation = Quaternion.Euler(Lerp(start, endValue, p)));
+        }
+
+        // Stops the target's tweens where they are; their OnComplete is not called.
+        public static int DOKill(this Transform target)
+        {
+            return TweenRunner.Kill(target);
         }
 
         private static Vector3 Lerp(Vector3 a, Vector3 b, float p)

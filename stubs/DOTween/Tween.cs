@@ -87,6 +87,11 @@ namespace DG.Tweening
             get { return target != null; }
         }
 
+        internal bool Targets(Transform transform)
+        {
+            return ReferenceEquals(target, transform);
+        }
+
         internal static float Evaluate(Ease ease, float t)
         {
             switch (ease)
@@ -125,13 +130,23 @@ namespace DG.Tweening
             tweens.Add(tween);
         }
 
+        // Drops the target's tweens without completing them; returns how many.
+        internal static int Kill(Transform target)
+        {
+            return tweens.RemoveAll(tween => tween.Targets(target));
+        }
+
         void Update()
         {
             float deltaTime = Time.deltaTime;
-            // Tweens made during this pass (e.g. inside OnComplete) start on the next frame.
+            // Tweens made during this pass (e.g. inside OnComplete) start on the next frame; those killed in it stop.
             Tween[] current = tweens.ToArray();
             foreach (Tween tween in current)
             {
+                if (!tweens.Contains(tween))
+                {
+                    continue;
+                }
                 if (!tween.Advance(deltaTime))
                 {
                     tweens.Remove(tween);

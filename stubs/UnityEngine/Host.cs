@@ -300,11 +300,11 @@ namespace UnityEngine
                 return;
             }
             Send(m, "OnDisable");
-            // A deactivated or destroyed behaviour's coroutines and invokes stop (enabled = false keeps them).
+            // A deactivated or destroyed behaviour's coroutines stop (enabled = false keeps them); as in Unity, its
+            // invokes go on while it is inactive and stop only when it is destroyed.
             if (!go.activeInHierarchy || b.dying)
             {
                 m.StopAllCoroutines();
-                m.CancelInvoke();
             }
         }
 

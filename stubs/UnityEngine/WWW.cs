@@ -10,7 +10,7 @@ namespace UnityEngine
     // Starts the request at once in the background. WATERSHOOTY_WWW_BASE (e.g. http://127.0.0.1:5123) replaces
     // the scheme, host and port of every http(s) address; file:// is read from disk. The host lets each request
     // finish before the next frame starts, so a request is done one frame after it was made.
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         // No proxy: the only server reached in tests is a local responder.
         private static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(20) };
@@ -34,6 +34,12 @@ namespace UnityEngine
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { return Texture2D.FromImage(bytes); } }
         public override bool keepWaiting { get { return !done; } }
+
+        // Lets go of the downloaded bytes.
+        public void Dispose()
+        {
+            data = null;
+        }
 
         internal void Wait()
         {
